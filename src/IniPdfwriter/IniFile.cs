@@ -37,9 +37,8 @@ namespace IniPdfwriter
                 StreamReader sr = new StreamReader(f.FullName);
                 string line = "";
                 while((line = sr.ReadLine()) != null){
-                    // Any line containing '[' is skipped, including a value line whose value holds
-                    // a bracket.
-                    if(line.Contains("[")){
+                    // Section header lines are skipped; a value may hold a bracket.
+                    if(line.TrimStart().StartsWith("[")){
                         continue;
                     }else{
                         if(line.Trim().Length < 1){
@@ -47,8 +46,8 @@ namespace IniPdfwriter
                         }else{
                             if(line.Contains("=")){
                                 // Splits at the first '=', so "a=b=c" gives key "a" and value
-                                // "b=c"; the key is not trimmed, so "a" and "a " stay distinct.
-                                String key = line.Substring(0, line.IndexOf('='));
+                                // "b=c"; the key is trimmed, so "a" and "a " are one key.
+                                String key = line.Substring(0, line.IndexOf('=')).Trim();
                                 String val = line.Substring(line.IndexOf('=')+1);
                                 // A later duplicate replaces the earlier one, so the last value in
                                 // the file wins.
