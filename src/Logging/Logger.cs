@@ -266,9 +266,7 @@ namespace Logging
                     string sLogStr = String.Format("{0,-8}", "[" + LogLevelToString(LogLevel) + "]");
                     string sLogStrPID = String.Format("{0,-8}", "[" + GetAppPID() + "]");
 
-                    // "hh" is a 12-hour clock with no AM/PM marker, so 09:00 and 21:00 print the
-                    // same.
-                    logger.WriteLine(dtNow.ToString("dd/MM/yyyy hh:mm:ss") + " " + sLogStrPID + sLogStr + "-> " + message);
+                    logger.WriteLine(dtNow.ToString("dd/MM/yyyy HH:mm:ss") + " " + sLogStrPID + sLogStr + "-> " + message);
                     logger.Flush();
                     logger.Close();
                 }
