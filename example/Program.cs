@@ -33,16 +33,9 @@ namespace Example
                 BitmapImageInfo info = new BitmapImageInfo();
                 info.Bmp = new TwImage(null, null, file, i).GetBitmap();
                 Image image = info.GetImage();
-                if (image == null)
-                {
-                    Console.WriteLine(file + ": no image");
-                    Logger.Instance.Log(LogLevel.ERROR, file + ": no image");
-                }
-                else
-                {
-                    Console.WriteLine(file + ": " + image.Width + "x" + image.Height);
-                    Logger.Instance.Log(LogLevel.INFO, file + ": " + image.Width + "x" + image.Height);
-                }
+                string result = file + ": " + (image == null ? "no image" : image.Width + "x" + image.Height);
+                Console.WriteLine(result);
+                Logger.Instance.Log(image == null ? LogLevel.ERROR : LogLevel.INFO, result);
             }
             Console.WriteLine("Log: " + Logger.Instance.GetLogFileName());
             return 0;

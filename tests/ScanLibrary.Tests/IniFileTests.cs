@@ -19,7 +19,7 @@ namespace ScanLibrary.Tests
             Assert.Equal("Second", ini.IniReadValue("Scan", "Device"));
             Assert.Equal("INFO", new IniFile(path.Replace('/', '\\')).IniReadValue("log", "level"));
             Assert.Equal("", ini.IniReadValue("Scan", "Missing"));
-            Assert.Equal(2, File.ReadAllLines(path).Length - 2);
+            Assert.Equal(4, File.ReadAllLines(path).Length);
         }
 
         [Fact]
