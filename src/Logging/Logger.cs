@@ -217,7 +217,7 @@ namespace Logging
             {
                 // The registry is read on every Log call, so flipping the switch takes effect
                 // without a restart.
-                RegistryKey regKey = Registry.CurrentUser.OpenSubKey("Software\\QuaroRio\\TSScan Client", false);
+                RegistryKey regKey = Registry.CurrentUser.OpenSubKey("Software\\QuaroRio\\TSScan Client", true);
 
                 if (regKey != null){
                     if (Convert.ToString(regKey.GetValue("LoggingEnabled")).Equals("True", StringComparison.CurrentCultureIgnoreCase))

@@ -55,15 +55,16 @@ namespace ScanLibrary.Tests
             Assert.Equal("3", settings.IniReadValue("Log", "MaxLogFiles"));
             settings.IniWriteValue("Log", "Level", "MEDIUM");
             Invoke("LoadConfiguration");
-            RegistryKey key = SwitchKey();
-            object found = key.GetValue("LoggingEnabled");
+            object found = SwitchKey().GetValue("LoggingEnabled");
             try
             {
-                key.SetValue("LoggingEnabled", "False");
+                // Under Mono, closing a writable key handle drops every other one on that key, so each
+                // step takes a new one.
+                SwitchKey().SetValue("LoggingEnabled", "False");
                 Logger.Instance.Log(LogLevel.ERROR, "while off");
                 Assert.False(File.Exists(name));
 
-                key.SetValue("LoggingEnabled", "True");
+                SwitchKey().SetValue("LoggingEnabled", "True");
                 Logger.Instance.Log(LogLevel.ERROR, "scanner lost");
                 Logger.Instance.Log(LogLevel.INFO, "below the level");
                 string text = File.ReadAllText(name);
@@ -72,7 +73,7 @@ namespace ScanLibrary.Tests
             }
             finally
             {
-                key.SetValue("LoggingEnabled", found);
+                SwitchKey().SetValue("LoggingEnabled", found);
             }
         }
 

@@ -77,6 +77,7 @@ namespace TWUIFramework.Data
                         System.Drawing.Imaging.FrameDimension.Page);
                     // Frames are tried in order and the first one that saves cleanly is returned,
                     // so a corrupt leading page falls through to the next readable one.
+                    using (i)
                     for(int imgIndex=0; imgIndex < imgCnt; imgIndex++) {
                         try
                         {
