@@ -78,7 +78,7 @@ namespace IniPdfwriter
             StringBuilder temp = new StringBuilder(1024);
             // A key that is missing yields the empty default; values longer than 1023 characters
             // come back truncated.
-            int i = GetPrivateProfileString(Section, Key, "", temp, 1024, this.path);
+            GetPrivateProfileString(Section, Key, "", temp, 1024, this.path);
             return temp.ToString();
         }
     }

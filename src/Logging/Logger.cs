@@ -43,7 +43,7 @@ namespace Logging
             }
             catch (Exception e)
             {
-                Console.WriteLine(e.Message.ToString());
+                Console.WriteLine(e.Message);
             }
         }
 
@@ -82,7 +82,7 @@ namespace Logging
 
                 // Uses the first index whose file is absent or below the size limit, so with 3
                 // files and a 1 MB limit, user-0 is filled first, then user-1, then user-2.
-                if (File.Exists(sLogFilename) && (UInt64)info.Length < ((UInt64)MaxFileSize * 1024 * 1024))
+                if (File.Exists(sLogFilename) && (UInt64)info.Length < (MaxFileSize * 1024 * 1024))
                     break;
                 else if(!File.Exists(sLogFilename))
                     break;
@@ -127,7 +127,7 @@ namespace Logging
             }
             catch (Exception e)
             {
-                Console.WriteLine(e.Message.ToString());
+                Console.WriteLine(e.Message);
             }
             return returnFile;
         }
@@ -167,7 +167,7 @@ namespace Logging
             }
             catch (Exception e)
             {
-                Console.WriteLine(e.Message.ToString());
+                Console.WriteLine(e.Message);
 			}
 			
         }
@@ -236,7 +236,7 @@ namespace Logging
             }
             catch (Exception e)
             {
-                Console.WriteLine(e.Message.ToString());
+                Console.WriteLine(e.Message);
             }
             return false;
         }
@@ -274,7 +274,7 @@ namespace Logging
             catch (Exception e)
             {
                 // Logging failures are swallowed so callers never see them.
-                Console.WriteLine(e.Message.ToString());
+                Console.WriteLine(e.Message);
             }
            
         }
