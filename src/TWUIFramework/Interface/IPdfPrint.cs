@@ -18,10 +18,10 @@ namespace TWUIFramework.Interface
         /// the page is 0 inclusive to NumberOfPages - 1 inclusibe.
         /// </summary>
         /// <param name="file"></param>
-        /// <param name="v"></param>
+        /// <param name="page"></param>
         /// <param name="resolution1"></param>
         /// <param name="resolution2"></param>
         /// <returns></returns>
-        Bitmap GetBitmapFromPdfPage(string file, int v, int resolution1, int resolution2);
+        Bitmap GetBitmapFromPdfPage(string file, int page, int resolution1, int resolution2);
     }
 }
